@@ -1,0 +1,11 @@
+namespace Alnotor
+{
+    public static class AdvancedInfoLogProvider
+    {
+        public static IAdvancedInfoLogProvider Instance
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Alnotor
+{
+    public interface ILoggerSettings
+    {
+        ILoggerDebugSettings DebugSettings { get; }
+    }
+}

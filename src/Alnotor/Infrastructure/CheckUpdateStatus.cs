@@ -1,0 +1,13 @@
+namespace Alnotor.Infrastructure
+{
+    public class CheckUpdateStatus
+    {
+        public CheckUpdateState State { get; set; }
+
+        public CheckUpdate.SoftwareVersionDescription SoftwareVersionDescription { get; set; }
+
+        public CheckUpdateStatus()
+        {
+        }
+    }
+}

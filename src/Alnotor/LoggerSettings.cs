@@ -1,0 +1,11 @@
+namespace Alnotor
+{
+    public class LoggerSettings : ILoggerSettings
+    {
+        public ILoggerDebugSettings DebugSettings
+        {
+            get;
+            set;
+        }
+    }
+}
