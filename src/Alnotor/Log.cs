@@ -18,8 +18,7 @@ namespace Alnotor
 
         private static string GetCommonLogLevelSettingsFileName()
         {
-            string commonLogSettingsFolder = System.IO.Path.Combine(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Alnotor"), "Common");
-            return System.IO.Path.Combine(commonLogSettingsFolder, "common.config");
+            return System.IO.Path.Combine(Alnotor.Infrastructure.FolderInfo.GetPlatformInfrastructureDir(), "common.config");
         }
 
         public static string GetCommonLogLevel()

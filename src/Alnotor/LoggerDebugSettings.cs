@@ -158,7 +158,7 @@ namespace Alnotor
                             list.Add(new LoggerFilterSettings()
                             {
                                 
-                                FilterType = strType == "IP" ? LoggerFilterType.IP : LoggerFilterType.UrlPath,
+                                FilterType = strType == "IP" ? LoggerFilterType.IP : LoggerFilterType.FUNCTION,
                                 RegEx = strRegEx
                             });
                         }

@@ -441,7 +441,7 @@ namespace Alnotor.Infrastructure
 				if (string.IsNullOrEmpty(path))
 					path = PATH_SERVER;
 
-				return IsUpdateAvailableFullInfo(path, name, versionCurrent, updateTags, "");
+				return IsUpdateAvailableFullInfo(path, name, versionCurrent, name, updateTags);
 			}
 			catch (Exception)
 			{
