@@ -2206,7 +2206,8 @@ namespace InstallWizard.SampleWizard
 			this.lwProductConfType.BackColor = System.Drawing.SystemColors.Window;
 			this.lwProductConfType.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
 			this.columnHeaderRadio,
-			this.columnHeader1});
+			this.columnHeader1,
+			this.columnHeader7});
 			this.lwProductConfType.FullRowSelect = true;
 			this.lwProductConfType.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
 			this.lwProductConfType.HideSelection = false;
@@ -2227,7 +2228,7 @@ namespace InstallWizard.SampleWizard
 			// columnHeader1
 			// 
 			this.columnHeader1.Text = "Наименование";
-			this.columnHeader1.Width = 600;
+			this.columnHeader1.Width = 540;
 			// 
 			// pageSelectGroupConfType
 			// 
@@ -2307,7 +2308,7 @@ namespace InstallWizard.SampleWizard
 			// columnHeader7
 			// 
 			this.columnHeader7.Text = "";
-			this.columnHeader7.Width = 0;
+			this.columnHeader7.Width = 60;
 			// 
 			// columnHeader8
 			// 
