@@ -209,6 +209,7 @@ namespace InstallWizard.SampleWizard
 						case "-onecconfigid":
 							if (i + 1 < args.Length)
 							{
+								LoadList(null);
 								ListViewConfigurationItem item = lwProductConfType.Items.Cast<ListViewConfigurationItem>().FirstOrDefault(x => x.Element.ID == args[i + 1]);
 								if (item != null)
 								{
@@ -217,6 +218,7 @@ namespace InstallWizard.SampleWizard
 									lwProductConfType.FocusedItem = item;
 									lwProductConfType.Select();
 									this.selectedConfig = item;
+									_wizardState.SelectedConfigElement = item.Element;
 									this.skipConf = true;
 								}
 							}
@@ -636,6 +638,8 @@ namespace InstallWizard.SampleWizard
 
 		private void _onAfterSelectProductConfType(object sender, InstallWizard.Controls.Wizard.AfterSwitchPagesEventArgs e)
 		{
+			if (skipConf)
+				return;
 			selectedConfig = null;
 			LoadList(selectedGroup);
 			this.lwProductConfType.Focus();

@@ -1,0 +1,19 @@
+// Stand-in for the installed platform's AppsManager\AppsManager.exe, which creates a database
+// from a template: it records the template path, whether that file exists, and every argument
+// it was started with, in AppsManager.log beside it and on stdout.
+using System;
+using System.IO;
+using System.Linq;
+
+static class AppsManager
+{
+	static int Main(string[] args)
+	{
+		string template = args.FirstOrDefault() ?? "";
+		string[] lines = new[] { "template: " + template, "template exists: " + File.Exists(template) }
+			.Concat(args.Skip(1).Select(x => "argument: " + x)).ToArray();
+		File.AppendAllLines(Path.Combine(Path.GetDirectoryName(typeof(AppsManager).Assembly.Location), "AppsManager.log"), lines);
+		Console.WriteLine(string.Join(Environment.NewLine, lines));
+		return File.Exists(template) ? 0 : 2;
+	}
+}
