@@ -1930,6 +1930,7 @@ namespace InstallWizard.SampleWizard
 			this.linkLabelExpertOptions2.TabIndex = 3;
 			this.linkLabelExpertOptions2.TabStop = true;
 			this.linkLabelExpertOptions2.Text = "читать подробнее";
+			this.linkLabelExpertOptions2.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.ExpertOptions_LinkClicked);
 			// 
 			// linkLabelExpertOptions1
 			// 
@@ -1939,6 +1940,7 @@ namespace InstallWizard.SampleWizard
 			this.linkLabelExpertOptions1.TabIndex = 2;
 			this.linkLabelExpertOptions1.TabStop = true;
 			this.linkLabelExpertOptions1.Text = "читать подробнее";
+			this.linkLabelExpertOptions1.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.ExpertOptions_LinkClicked);
 			// 
 			// radioExpertOptions2
 			// 
