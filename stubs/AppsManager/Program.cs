@@ -12,7 +12,9 @@ static class AppsManager
 		string template = args.FirstOrDefault() ?? "";
 		string[] lines = new[] { "template: " + template, "template exists: " + File.Exists(template) }
 			.Concat(args.Skip(1).Select(x => "argument: " + x)).ToArray();
-		File.AppendAllLines(Path.Combine(Path.GetDirectoryName(typeof(AppsManager).Assembly.Location), "AppsManager.log"), lines);
+		// started as InstallDir\AppsManager\AppsManager.exe (MONO_IOMAP finds it): its folder is after the last separator of either kind
+		string folder = Path.GetDirectoryName(typeof(AppsManager).Assembly.Location.Replace('\\', '/'));
+		File.AppendAllLines(Path.Combine(folder, "AppsManager.log"), lines);
 		Console.WriteLine(string.Join(Environment.NewLine, lines));
 		return File.Exists(template) ? 0 : 2;
 	}

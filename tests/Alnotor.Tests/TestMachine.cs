@@ -20,12 +20,7 @@ namespace Alnotor.Tests
 
 		public static readonly string Stubs = FindStubs(AppDomain.CurrentDomain.BaseDirectory);
 
-		public static readonly string ExplorerLog = Path.Combine(Path.GetTempPath(), "explorer-tests.log");
-
-		static TestMachine()
-		{
-			Environment.SetEnvironmentVariable("EXPLORER_LOG", ExplorerLog);
-		}
+		public static readonly string ExplorerLog = Path.Combine(Path.GetTempPath(), "explorer.log");
 
 		private static string FindStubs(string dir)
 		{

@@ -1,0 +1,99 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Alnotor.Infrastructure;
+using InstallWizard.Controls;
+using InstallWizard.SampleWizard;
+using Xunit;
+
+namespace Alnotor.Tests
+{
+	public class PlatformTests
+	{
+		const string TRADE = "Торговые системы";
+
+		static void WalkToPlatform(WizardDriver driver)
+		{
+			driver.WalkToConfiguration(TRADE, "TRADE_2");
+			driver.Get<ListView>("workTypelistView").Items[1].Selected = true;
+			driver.Next();
+		}
+
+		[Fact]
+		public void InstalledPlatformIsFoundByItsProductCode()
+		{
+			TestMachine.RemovePlatform();
+			TestMachine.InstallPlatform();
+			using (var server = new FileServer(Path.Combine(TestMachine.Stubs, "update-server")))
+			using (var driver = new WizardDriver())
+			{
+				CheckUpdate.UpdatesBasePath = server.Url;
+				WalkToPlatform(driver);
+
+				Assert.Same(driver.Get<WizardPage>("pageFinish"), driver.Page);
+				Assert.True(server.Requests > 0);
+			}
+		}
+
+		[Fact]
+		public void MissingPlatformIsDownloadedAndInstalled()
+		{
+			TestMachine.RemovePlatform();
+			File.Delete(MSI_LOG);
+			using (var server = new FileServer(Path.Combine(TestMachine.Stubs, "update-server"), 18731))
+			using (var driver = new WizardDriver())
+			{
+				CheckUpdate.UpdatesBasePath = server.Url;
+				WalkToPlatform(driver);
+				Assert.Same(driver.Get<WizardPage>("pageZalvaVikOnline"), driver.Page);
+
+				WizardDriver.Pump(() => driver.Page == driver.Get<WizardPage>("pageFinish"), 60000);
+				Assert.Equal(100, driver.Get<ProgressBar>("progressBarDownloadMS").Value);
+				Assert.Contains("InstallTypeComplete", File.ReadAllText(MSI_LOG));
+				Assert.Equal("1.5.0.0", new FindInstallApps().FindApp(Common.ZalvaVikMsiProductId).AppVersion.ToString());
+			}
+		}
+
+		const string MSI_LOG = "install_log.txt";
+
+		[Fact]
+		public void FinishStartsAppsManagerWithTemplateAndOptions()
+		{
+			TestMachine.RemovePlatform();
+			string installDir = TestMachine.InstallPlatform();
+			CheckUpdate.UpdatesBasePath = "";
+			string log = Path.Combine(installDir, "AppsManager", "AppsManager.log");
+			using (var driver = new WizardDriver())
+			{
+				driver.Form.FormClosing += (s, e) => e.Cancel = true;
+				WalkToPlatform(driver);
+				driver.WizardButton("ОК").PerformClick();
+				WizardDriver.Pump(() => File.Exists(log));
+
+				string[] lines = File.ReadAllLines(log);
+				Assert.Equal(new[] { "template: " + Path.Combine(installDir, "Templates", "Asset15Mark.mstmpl"), "template exists: True" }, lines.Take(2));
+				Assert.Equal(new[] { "SilentInstallTemplate", "oneCconfigId=TRADE_2", "oneCconfigName=TradeAndStock", "oneCconfigVersion=2.0",
+					"ConfigName=Торговля и склад, ред. 2", "newappmode=Server", "tsdConnectionType=NoWireOnline", "internetGateOption=Available",
+					"WorkScheme=Marking", "afterInstall=Exit", "ProductName=Учёт 15", "Marking=true", "custom_ProductOption=С маркировкой", "custom_Marking=true" },
+					lines.Skip(2).Select(x => x.Substring("argument: ".Length)));
+			}
+		}
+
+		[Fact]
+		public void LinksOpenThroughExplorer()
+		{
+			using (var driver = new WizardDriver())
+			{
+				driver.WizardButton("Справка").PerformClick();
+				TestMachine.WaitForExplorer("http://vendor.example/software/zalvavik/assets15/");
+
+				foreach (string link in new[] { "linkLabel1", "linkLabel2", "linkLabelExpertOptions1" })
+					typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+						.Invoke(driver.Get<LinkLabel>(link), new object[] { new LinkLabelLinkClickedEventArgs(null) });
+				TestMachine.WaitForExplorer("http://www.vendor.example/support/category:2029/");
+				TestMachine.WaitForExplorer("https://vendor.example/sd");
+				TestMachine.WaitForExplorer("https://www.vendor.example/support/224474/");
+			}
+		}
+	}
+}
