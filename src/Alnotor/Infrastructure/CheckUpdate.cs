@@ -720,6 +720,7 @@ namespace Alnotor.Infrastructure
 					if (versionFromFile > result.Version && checkTags(updateTagsRemote, updateTags))
 					{
 						SoftwareVersionDescription versionDescriptionLocal = new SoftwareVersionDescription();
+						versionDescriptionLocal.ProductName = name;
 						if (updateTagsDistributedNode != null)
 						{
 							versionDescriptionLocal.UpdateTags = updateTagsDistributedNode.InnerText;
