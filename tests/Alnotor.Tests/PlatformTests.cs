@@ -1,9 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Alnotor.Infrastructure;
 using InstallWizard.Controls;
 using InstallWizard.SampleWizard;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Alnotor.Tests
@@ -20,18 +22,21 @@ namespace Alnotor.Tests
 		}
 
 		[Fact]
-		public void InstalledPlatformIsFoundByItsProductCode()
+		public void InstalledPlatformIsFoundByItsProductCodeAndNewerOneOffered()
 		{
 			TestMachine.RemovePlatform();
 			TestMachine.InstallPlatform();
+			using (RegistryKey product = Registry.LocalMachine.OpenSubKey(TestMachine.UNINSTALL_KEY + Common.ZalvaVikMsiProductId, true))
+				product.SetValue("DisplayVersion", "1.4.0.0");
 			using (var server = new FileServer(Path.Combine(TestMachine.Stubs, "update-server")))
 			using (var driver = new WizardDriver())
 			{
 				CheckUpdate.UpdatesBasePath = server.Url;
+				Func<string> question = driver.Answer("No");
 				WalkToPlatform(driver);
 
+				Assert.Contains("Доступна более свежая версия платформы ZalvaVik!\r\nНовая версия: 1.5.0.0\r\nТекущая версия: 1.4.0.0", question());
 				Assert.Same(driver.Get<WizardPage>("pageFinish"), driver.Page);
-				Assert.True(server.Requests > 0);
 			}
 		}
 
@@ -55,6 +60,59 @@ namespace Alnotor.Tests
 		}
 
 		const string MSI_LOG = "install_log.txt";
+
+		static readonly string Package = Path.Combine(TestMachine.Stubs, "update-server", "files", "ZalvaVik.msi");
+
+		[Fact]
+		public void PackageInCurrentFolderIsInstalledWithoutDownload()
+		{
+			TestMachine.RemovePlatform();
+			CheckUpdate.UpdatesBasePath = "";
+			string local = Path.Combine(Directory.GetCurrentDirectory(), "ZalvaVik-local.msi");
+			File.Copy(Package, local, true);
+			try
+			{
+				using (var driver = new WizardDriver())
+				{
+					WalkToPlatform(driver);
+					WizardDriver.Pump(() => driver.Page == driver.Get<WizardPage>("pageFinish"));
+					Assert.Equal(0, driver.Get<ProgressBar>("progressBarDownloadMS").Value);
+					Assert.Contains(local, File.ReadAllText(MSI_LOG));
+				}
+			}
+			finally
+			{
+				File.Delete(local);
+			}
+		}
+
+		[Fact]
+		public void FailedDownloadInstallsPackageBesideTheInstaller()
+		{
+			TestMachine.RemovePlatform();
+			string root = TestMachine.NewTempDir();
+			using (var server = new FileServer(root))
+			{
+				Directory.CreateDirectory(Path.Combine(root, "PlatformRTL", "1.5.0.0"));
+				File.WriteAllText(Path.Combine(root, "PlatformRTL", "versions.xml"), "<update><versions><version><name>1.5.0.0</name></version></versions></update>");
+				File.WriteAllText(Path.Combine(root, "PlatformRTL", "1.5.0.0", "update.xml"), $"<update><version>1.5.0.0</version><file>{server.Url}none.msi</file><fromdownloads>false</fromdownloads></update>");
+				CheckUpdate.UpdatesBasePath = server.Url;
+				File.Copy(Package, Common.appZalvaVikFile, true);
+				try
+				{
+					using (var driver = new WizardDriver())
+					{
+						WalkToPlatform(driver);
+						WizardDriver.Pump(() => driver.Page == driver.Get<WizardPage>("pageFinish"));
+						Assert.Contains(Common.appZalvaVikFile, File.ReadAllText(MSI_LOG));
+					}
+				}
+				finally
+				{
+					File.Delete(Common.appZalvaVikFile);
+				}
+			}
+		}
 
 		[Fact]
 		public void FinishStartsAppsManagerWithTemplateAndOptions()
@@ -84,6 +142,7 @@ namespace Alnotor.Tests
 		{
 			using (var driver = new WizardDriver())
 			{
+				File.Delete(TestMachine.ExplorerLog);
 				driver.WizardButton("Справка").PerformClick();
 				TestMachine.WaitForExplorer("http://vendor.example/software/zalvavik/assets15/");
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using InstallWizard.Controls;
 using InstallWizard.SampleWizard;
 using Xunit;
@@ -59,6 +60,26 @@ namespace Alnotor.Tests
 				item.Selected = true;
 				Next();
 			}
+		}
+
+		/// <summary>
+		/// Answers the next message box with the button of that text; returns the box's texts
+		/// </summary>
+		public Func<string> Answer(string button)
+		{
+			string texts = null;
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x != Form);
+				if (box == null)
+					return;
+				timer.Stop();
+				texts = string.Join(" ", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Select(x => x.GetValue(box)).OfType<string>());
+				box.Controls.OfType<Button>().Single(x => x.Text == button).PerformClick();
+			};
+			timer.Start();
+			return () => texts;
 		}
 
 		public static void Pump(Func<bool> until = null, int timeoutMs = 20000)

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -40,30 +42,14 @@ namespace Alnotor.Tests
 				driver.WizardButton("< Назад").PerformClick();
 				Assert.Same(driver.Get<WizardPage>("pageWelcome"), driver.Page);
 
-				string question = null;
-				var timer = new Timer { Interval = 200 };
-				timer.Tick += (s, e) =>
-				{
-					Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x != driver.Form);
-					if (box == null)
-						return;
-					timer.Stop();
-					question = string.Join(" ", box.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Select(x => x.GetValue(box)).OfType<string>());
-					AllControls(box).OfType<Button>().Single(x => x.Text.Contains("No") || x.Text.Contains("Нет")).PerformClick();
-				};
-				timer.Start();
+				Func<string> question = driver.Answer("No");
 				driver.WizardButton("Отмена").PerformClick();
-				WizardDriver.Pump(() => question != null);
+				WizardDriver.Pump(() => question() != null);
 
-				Assert.Contains("Вы действительно хотите выйти из установки?", question);
+				Assert.Contains("Вы действительно хотите выйти из установки?", question());
 				Assert.False(driver.Form.IsDisposed);
 				Assert.True(driver.Form.Visible);
 			}
-		}
-
-		static IEnumerable<Control> AllControls(Control parent)
-		{
-			return parent.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(AllControls(x)));
 		}
 
 		[Fact]
@@ -80,6 +66,7 @@ namespace Alnotor.Tests
 				agree.Checked = false;
 				Assert.False(driver.Wizard.NextEnabled);
 
+				File.Delete(TestMachine.ExplorerLog);
 				typeof(RichTextBox).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
 					.Invoke(driver.Get<RichTextBox>("textLicense"), new object[] { new LinkClickedEventArgs("software-vendor.example/eula") });
 				TestMachine.WaitForExplorer("http://software-vendor.example/eula");
