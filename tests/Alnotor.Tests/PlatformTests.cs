@@ -10,8 +10,13 @@ using Xunit;
 
 namespace Alnotor.Tests
 {
-	public class PlatformTests
+	public class PlatformTests : IDisposable
 	{
+		public void Dispose()
+		{
+			File.Delete(MSI_LOG);
+		}
+
 		const string TRADE = "Торговые системы";
 
 		static void WalkToPlatform(WizardDriver driver)
@@ -44,7 +49,6 @@ namespace Alnotor.Tests
 		public void MissingPlatformIsDownloadedAndInstalled()
 		{
 			TestMachine.RemovePlatform();
-			File.Delete(MSI_LOG);
 			using (var server = new FileServer(Path.Combine(TestMachine.Stubs, "update-server"), 18731))
 			using (var driver = new WizardDriver())
 			{
