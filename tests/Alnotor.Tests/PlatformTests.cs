@@ -65,15 +65,13 @@ namespace Alnotor.Tests
 
 		const string MSI_LOG = "install_log.txt";
 
-		static readonly string Package = Path.Combine(TestMachine.Stubs, "update-server", "files", "ZalvaVik.msi");
-
 		[Fact]
 		public void PackageInCurrentFolderIsInstalledWithoutDownload()
 		{
 			TestMachine.RemovePlatform();
 			CheckUpdate.UpdatesBasePath = "";
 			string local = Path.Combine(Directory.GetCurrentDirectory(), "ZalvaVik-local.msi");
-			File.Copy(Package, local, true);
+			File.Copy(TestMachine.Package, local, true);
 			try
 			{
 				using (var driver = new WizardDriver())
@@ -101,7 +99,7 @@ namespace Alnotor.Tests
 				File.WriteAllText(Path.Combine(root, "PlatformRTL", "versions.xml"), "<update><versions><version><name>1.5.0.0</name></version></versions></update>");
 				File.WriteAllText(Path.Combine(root, "PlatformRTL", "1.5.0.0", "update.xml"), $"<update><version>1.5.0.0</version><file>{server.Url}none.msi</file><fromdownloads>false</fromdownloads></update>");
 				CheckUpdate.UpdatesBasePath = server.Url;
-				File.Copy(Package, Common.appZalvaVikFile, true);
+				File.Copy(TestMachine.Package, Common.appZalvaVikFile, true);
 				try
 				{
 					using (var driver = new WizardDriver())

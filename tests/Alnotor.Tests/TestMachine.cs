@@ -20,6 +20,8 @@ namespace Alnotor.Tests
 
 		public static readonly string Stubs = FindStubs(AppDomain.CurrentDomain.BaseDirectory);
 
+		public static readonly string Package = Path.Combine(Stubs, "update-server", "files", "ZalvaVik.msi");
+
 		public static readonly string ExplorerLog = Path.Combine(Path.GetTempPath(), "explorer.log");
 
 		private static string FindStubs(string dir)
@@ -48,8 +50,7 @@ namespace Alnotor.Tests
 		public static string InstallPlatform()
 		{
 			string installDir = NewTempDir();
-			string package = Path.Combine(Stubs, "update-server", "files", "ZalvaVik.msi");
-			using (Process msiexec = Process.Start("msiexec.exe", $"/i \"{package}\" /passive /l \"{installDir}/log.txt\" MYINSTALLTYPE=\"InstallTypeComplete\" INSTALLDIR=\"{installDir}\""))
+			using (Process msiexec = Process.Start("msiexec.exe", $"/i \"{Package}\" /passive /l \"{installDir}/log.txt\" MYINSTALLTYPE=\"InstallTypeComplete\" INSTALLDIR=\"{installDir}\""))
 			{
 				msiexec.WaitForExit();
 				if (msiexec.ExitCode != 0)

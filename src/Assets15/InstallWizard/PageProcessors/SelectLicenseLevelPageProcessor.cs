@@ -23,10 +23,8 @@ namespace Assets15.InstallWizard.PageProcessors
 			_state = state;
 			_page = page;
 
-			RadioButton selected = LevelRadios().FirstOrDefault(x => x.Checked);
-			_state.SelectedProductLevel = selected != null
-				? GetLevel((string)selected.Tag)
-				: SupportedLevels().FirstOrDefault();
+			_state.SelectedProductLevel = SupportedLevels().FirstOrDefault();
+			OnLeavePage();
 		}
 
 		public bool NeedOpenPage()
