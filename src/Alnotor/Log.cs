@@ -316,7 +316,7 @@ namespace Alnotor
         {
             if (obj == null)
             {
-                additionText = String.Format("{0} == null!", objName);
+                additionText = String.Format("{0} {1} == null!", additionText, objName);
                 Write(additionText);
                 return true;
             }

@@ -46,14 +46,17 @@ namespace Alnotor.Tests
 		{
 			var privateRequest = WebRequest.Create("https://192.168.1.5/");
 			var publicRequest = WebRequest.Create("https://203.0.113.5/");
+			var namedRequest = WebRequest.Create("https://buildserver/");
 
 			Assert.True(DefaultCertificatePolicy.RemoteCertificateValidationCallback(publicRequest, null, null, SslPolicyErrors.None));
 			Assert.True(DefaultCertificatePolicy.RemoteCertificateValidationCallback(privateRequest, null, null, SslPolicyErrors.RemoteCertificateChainErrors));
 			Assert.False(DefaultCertificatePolicy.RemoteCertificateValidationCallback(publicRequest, null, null, SslPolicyErrors.RemoteCertificateChainErrors));
+			Assert.False(DefaultCertificatePolicy.RemoteCertificateValidationCallback(namedRequest, null, null, SslPolicyErrors.RemoteCertificateChainErrors));
 
 			var policy = new DefaultCertificatePolicy();
 			Assert.True(policy.CheckValidationResult(null, null, privateRequest, -1));
 			Assert.False(policy.CheckValidationResult(null, null, publicRequest, -1));
+			Assert.False(policy.CheckValidationResult(null, null, namedRequest, -1));
 		}
 	}
 }

@@ -25,7 +25,9 @@ namespace Alnotor.Tests
 			string folder = TestMachine.NewTempDir();
 			File.WriteAllText(Path.Combine(folder, "1CConfigs.xml"), "<Configs><!-- local --><Config id=\"LOCAL\" name=\"Local\" groupname=\"G\" BatchSupport=\"false\">" +
 				"<Support TemplateName=\"L.mstmpl\" OnlineCallsSupported=\"true\">Ass15Advanced</Support></Config><Config name=\"no id\" /></Configs>");
-			OneCConfigurationElement local = OneCConfigurationElement.GetAvaliableList(folder).Single();
+			OneCConfigurationElement local;
+			using (File.Open(Path.Combine(folder, "1CConfigs.xml"), FileMode.Open, FileAccess.Read, FileShare.Read))
+				local = OneCConfigurationElement.GetAvaliableList(folder).Single();
 			Assert.Equal("LOCAL", local.ID);
 			Assert.False(local.BatchSupport);
 			Assert.True(local.SupportTypes.Single().OnlineCallsSupported);

@@ -141,7 +141,11 @@ namespace Alnotor.Infrastructure
 
 			}
 			else
-				return null;
+			{
+				XmlDocument doc = new XmlDocument();
+				doc.Load(path);
+				return doc;
+			}
 		}
 
 		public static bool IsHttpFileExist(string path)

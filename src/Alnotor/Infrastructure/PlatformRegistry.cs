@@ -18,6 +18,7 @@ namespace Alnotor.Infrastructure
 			var key = Registry.LocalMachine.OpenSubKey(DEFAULT_PLATFORM_PATH_X86, writeable);
 			if (key != null && key.GetValue("InstallDir") != null)
 				return key;
+			key?.Close();
 
 			return Registry.LocalMachine.OpenSubKey(DEFAULT_PLATFORM_PATH_X64, writeable);
 		}

@@ -13,7 +13,7 @@ namespace Alnotor.Security
 
 		public bool CheckValidationResult(ServicePoint sp, X509Certificate cert, WebRequest req, int problem)
 		{
-			return problem == 0 || (req != null && IPv4Info.IsPrivateUri(req.RequestUri));
+			return problem == 0 || (req != null && IPv4Info.IsIpAddress(req.RequestUri.Host) && IPv4Info.IsPrivateUri(req.RequestUri));
 		}
 
 
@@ -26,7 +26,7 @@ namespace Alnotor.Security
 				return true;
 			}
 
-			return sender != null && (sender is HttpWebRequest) && IPv4Info.IsPrivateUri(((HttpWebRequest)sender).RequestUri);
+			return sender != null && (sender is HttpWebRequest) && IPv4Info.IsIpAddress(((HttpWebRequest)sender).RequestUri.Host) && IPv4Info.IsPrivateUri(((HttpWebRequest)sender).RequestUri);
 		}
 
 		public static void SetServicePointManagerCertificateValidation()

@@ -46,12 +46,17 @@ namespace Alnotor.ZalvaVik.Desktop
 				Alias = Alias,
 				Description = Description,
 				NameTemplate = NameTemplate,
+				ConfMinVersion = ConfMinVersion,
+				ConfMaxVersion = ConfMaxVersion,
 				FolderName = FolderName,
+				Server = Server,
+				Database = Database,
 				HandlingName = HandlingName,
 				MaxVersion = MaxVersion,
 				MinVersion = MinVersion,
 				Version = Version,
-				ShowVersionAsString = ShowVersionAsString
+				ShowVersionAsString = ShowVersionAsString,
+				AutoBase = AutoBase
 			};
 		}
 	}

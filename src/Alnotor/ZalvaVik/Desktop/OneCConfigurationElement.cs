@@ -187,7 +187,7 @@ namespace Alnotor.ZalvaVik.Desktop
 		{
 			string path = System.IO.Path.Combine(fileFolder, fileName);
 			if (System.IO.File.Exists(path))
-				return System.IO.File.Open(path, System.IO.FileMode.Open);
+				return System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 
 			var assembly = typeof(OneCConfigurationElement).Assembly;
 			var resname = assembly.GetManifestResourceNames().FirstOrDefault(x => x.Contains(fileName));

@@ -146,6 +146,7 @@ namespace Alnotor.ZalvaVik.Desktop
                 if (clsid != null)
                 {
                     string appclsid = clsid.GetValue("").ToString();
+                    clsid.Close();
                     RegistryKey exePath = null;
                     try
                     {
@@ -159,6 +160,7 @@ namespace Alnotor.ZalvaVik.Desktop
                     if (exePath != null)
                     {
                         onecpath = exePath.GetValue("").ToString();
+                        exePath.Close();
                     }
                     if (string.IsNullOrEmpty(onecpath) || !System.IO.File.Exists(onecpath))
                         onecpath = "";
@@ -195,7 +197,8 @@ namespace Alnotor.ZalvaVik.Desktop
 			string executePath = "";
 			try
 			{
-				path = Registry.ClassesRoot.OpenSubKey("Applications\\1cestart.exe\\shell\\open\\command").GetValue("").ToString();
+				using (RegistryKey command = Registry.ClassesRoot.OpenSubKey("Applications\\1cestart.exe\\shell\\open\\command"))
+					path = command.GetValue("").ToString();
 
 				string[] paths = path.Split(new char[] { '\"' });
 				if (paths.Length >= 2)
