@@ -116,6 +116,24 @@ namespace Alnotor.Tests
 			}
 		}
 
+		/// <summary>
+		/// Counts the ends of the processes that the wizard starts
+		/// </summary>
+		class EndCountingWizard : SampleWizard
+		{
+			public int Ended;
+
+			public EndCountingWizard() : base(new string[0])
+			{
+			}
+
+			public override void ProcessEnd(object Sender, EventArgs e)
+			{
+				Ended++;
+				base.ProcessEnd(Sender, e);
+			}
+		}
+
 		[Fact]
 		public void FinishStartsAppsManagerWithTemplateAndOptions()
 		{
@@ -123,7 +141,8 @@ namespace Alnotor.Tests
 			string installDir = TestMachine.InstallPlatform();
 			CheckUpdate.UpdatesBasePath = "";
 			string log = Path.Combine(installDir, "AppsManager", "AppsManager.log");
-			using (var driver = new WizardDriver())
+			var wizard = new EndCountingWizard();
+			using (var driver = new WizardDriver(wizard))
 			{
 				driver.Form.FormClosing += (s, e) => e.Cancel = true;
 				WalkToPlatform(driver);
@@ -136,6 +155,17 @@ namespace Alnotor.Tests
 					"ConfigName=Торговля и склад, ред. 2", "newappmode=Server", "tsdConnectionType=NoWireOnline", "internetGateOption=Available",
 					"WorkScheme=Marking", "afterInstall=Exit", "ProductName=Учёт 15", "Marking=true", "custom_ProductOption=С маркировкой", "custom_Marking=true" },
 					lines.Skip(2).Select(x => x.Substring("argument: ".Length)));
+				WizardDriver.Pump(() => wizard.Ended == 1);
+			}
+
+			File.Delete(Path.Combine(installDir, "AppsManager", "AppsManager.exe"));
+			using (var driver = new WizardDriver())
+			{
+				WalkToPlatform(driver);
+				Func<string> error = driver.Answer("OK");
+				driver.WizardButton("ОК").PerformClick();
+				WizardDriver.Pump(() => error() != null);
+				Assert.Contains("Ошибка установки базы данных ZalvaVik.", error());
 			}
 		}
 

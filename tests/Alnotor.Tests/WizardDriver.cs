@@ -20,9 +20,13 @@ namespace Alnotor.Tests
 	{
 		public readonly SampleWizard Form;
 
-		public WizardDriver(params string[] args)
+		public WizardDriver(params string[] args) : this(new SampleWizard(args))
 		{
-			Form = new SampleWizard(args);
+		}
+
+		public WizardDriver(SampleWizard form)
+		{
+			Form = form;
 			Form.Show();
 			Pump();
 		}

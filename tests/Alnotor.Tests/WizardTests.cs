@@ -205,6 +205,14 @@ namespace Alnotor.Tests
 				Assert.Same(driver.Get<WizardPage>("pageSelectProductConfType"), driver.Page);
 				Assert.Equal(2, driver.Get<ListView>("lwProductConfType").Items.Count);
 			}
+			using (var driver = new WizardDriver("-tsdconnectiontype", "Wire"))
+			{
+				driver.WalkToConfiguration(TRADE, "TRADE_2");
+				driver.Get<ListView>("workTypelistView").Items[0].Selected = true;
+				driver.Next();
+				Assert.True(driver.Get<RadioButton>("radioWire").Checked);
+				Assert.False(driver.Get<RadioButton>("radioNoWireOnline").Checked);
+			}
 		}
 
 		[Fact]

@@ -116,8 +116,9 @@ namespace InstallWizard.SampleWizard
     public InstalledAppInfo FindAppWMI(string appName)
     {
       string escapedName = (appName ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'");
-      ManagementObjectSearcher searcher = new ManagementObjectSearcher(String.Format("SELECT * FROM Win32_Product WHERE Name='{0}'", escapedName));
-      foreach (ManagementObject proc in searcher.Get())
+      using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(String.Format("SELECT * FROM Win32_Product WHERE Name='{0}'", escapedName)))
+      using (ManagementObjectCollection found = searcher.Get())
+      foreach (ManagementObject proc in found)
       {
         string fndName = (string)proc["Name"];
         if (!string.IsNullOrEmpty(fndName) && 0 == string.Compare(fndName, appName, true))

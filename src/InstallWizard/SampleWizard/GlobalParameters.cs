@@ -8,7 +8,7 @@ namespace InstallWizard.SampleWizard
 
     public const string NAVIGATE_PRODUCT_URL = "http://software-vendor.example/software/zalvavik/assets15/";
 
-    public const string ZALVAVIK_PLATFORM_URL = "http://software-vendor.example/downloads/ZalvaVik.msi";
+    public const string ZALVAVIK_PLATFORM_URL = "https://software-vendor.example/downloads/ZalvaVik.msi";
 
     /// <summary>
     /// Uninstall application RegUniqueNames.

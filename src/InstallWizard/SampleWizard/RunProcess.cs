@@ -95,13 +95,11 @@ namespace InstallWizard.SampleWizard
 
     public void StartProc(string filename, string arguments = "")
     {
-      using (Process p = new Process())
-      {
-        p.StartInfo = new ProcessStartInfo(filename, arguments);
-        p.EnableRaisingEvents = true;
-        p.Exited += _wizard.ProcessEnd;
-        p.Start();
-      }
+      Process p = new Process();
+      p.StartInfo = new ProcessStartInfo(filename, arguments);
+      p.EnableRaisingEvents = true;
+      p.Exited += _wizard.ProcessEnd;
+      p.Start();
     }
 
     /// <summary>

@@ -370,7 +370,7 @@ namespace InstallWizard.SampleWizard
 		private void textLicense_LinkClicked(object sender, LinkClickedEventArgs e)
 		{
 			string sLink = e.LinkText;
-			if (!sLink.StartsWith("http://"))
+			if (!sLink.StartsWith("http://") && !sLink.StartsWith("https://"))
 				sLink = "http://" + sLink;
 
 			this.OpenPage(sLink);
@@ -548,7 +548,7 @@ namespace InstallWizard.SampleWizard
 				{
 					if (e.NewIndex > e.OldIndex)
 					{
-						if (skipWire)
+						if (skipWire && !(radioWire.Checked || radioWireRemote.Checked || radioNoWireOffline.Checked))
 						{
 							radioNoWireOnline.Enabled = true;
 							radioNoWireOnline.Checked = true;
@@ -677,7 +677,8 @@ namespace InstallWizard.SampleWizard
 			        }
 			    }
 			    UnpackTemplate(msTemplateName);
-				_installMSKonfa(msTemplateName);
+				if (!_installMSKonfa(msTemplateName))
+					MessageBox.Show("Ошибка установки базы данных ZalvaVik.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 			catch (Exception ex)
 			{
