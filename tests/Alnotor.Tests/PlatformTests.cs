@@ -147,7 +147,8 @@ namespace Alnotor.Tests
 				driver.Form.FormClosing += (s, e) => e.Cancel = true;
 				WalkToPlatform(driver);
 				driver.WizardButton("ОК").PerformClick();
-				WizardDriver.Pump(() => File.Exists(log));
+				// AppsManager has written its log once its end is reported
+				WizardDriver.Pump(() => wizard.Ended == 1);
 
 				string[] lines = File.ReadAllLines(log);
 				Assert.Equal(new[] { "template: " + Path.Combine(installDir, "Templates", "Asset15Mark.mstmpl"), "template exists: True" }, lines.Take(2));
@@ -155,7 +156,6 @@ namespace Alnotor.Tests
 					"ConfigName=Торговля и склад, ред. 2", "newappmode=Server", "tsdConnectionType=NoWireOnline", "internetGateOption=Available",
 					"WorkScheme=Marking", "afterInstall=Exit", "ProductName=Учёт 15", "Marking=true", "custom_ProductOption=С маркировкой", "custom_Marking=true" },
 					lines.Skip(2).Select(x => x.Substring("argument: ".Length)));
-				WizardDriver.Pump(() => wizard.Ended == 1);
 			}
 
 			File.Delete(Path.Combine(installDir, "AppsManager", "AppsManager.exe"));
