@@ -333,7 +333,7 @@ namespace Alnotor
 
             string fileDir = Path.GetDirectoryName(path);
             string filename = Path.GetFileNameWithoutExtension(path);
-            string extansion = Path.GetExtension(path);
+            string extension = Path.GetExtension(path);
             string dateTimeString = DateTime.Now.ToString("dd_MM_yyyy");
             string find = Path.Combine(fileDir, filename + "_" + dateTimeString);
             string res;
@@ -341,7 +341,7 @@ namespace Alnotor
             int counter = 1;
             while (true)
             {
-                res = find + "_" + counter + extansion;
+                res = find + "_" + counter + extension;
                 fileInfo = new FileInfo(res);
                 if (!fileInfo.Exists || (fileInfo.Length < FILE_SIZE_BYTE_MAX))
                     break;
@@ -405,7 +405,7 @@ namespace Alnotor
                 catch { }
             }
 
-            additionText = AdddExceptionMessages(additionText, exp);
+            additionText = AddExceptionMessages(additionText, exp);
 
             Provider.Write(additionText, exp, logType);
         }
@@ -495,7 +495,7 @@ namespace Alnotor
         /// <param name="additionText">К тексту</param>
         /// <param name="exp">Об ошибке</param>
         /// <returns>Сформированное сообщение </returns>
-        private static string AdddExceptionMessages(string additionText, Exception exp)
+        private static string AddExceptionMessages(string additionText, Exception exp)
         {
             if (exp == null)
                 return additionText;
@@ -522,7 +522,7 @@ namespace Alnotor
 
             try
             {
-                var temp = System.Text.RegularExpressions.Regex.Match("", RegEx);
+                System.Text.RegularExpressions.Regex.Match("", RegEx);
             }
             catch (ArgumentException)
             {
@@ -664,10 +664,10 @@ namespace Alnotor
         internal static String AddIndentedInfo(String strMessage, Exception ex, int nIndent)
         {
             String strIndent = GetIndent(nIndent);
-            var secretProperties = new System.Collections.ArrayList(new String[] { "Message", "Type", "Source", "TargetSite", "StackTrace", "InnerException" });
+            var writtenProperties = new System.Collections.ArrayList(new String[] { "Message", "Type", "Source", "TargetSite", "StackTrace", "InnerException" });
 
             if (!String.IsNullOrEmpty(ex.Message))
-                strMessage += strIndent + FileLogger.AddTabs("Message:") + FileLogger.GetSummuriseMessage(ex, nIndent);
+                strMessage += strIndent + FileLogger.AddTabs("Message:") + FileLogger.GetSummarisedMessage(ex, nIndent);
 
             if (!String.IsNullOrEmpty(ex.GetType().FullName))
                 strMessage += strIndent + FileLogger.AddTabs("Type:") + ex.GetType().FullName + "\r\n";
@@ -694,7 +694,7 @@ namespace Alnotor
 
             foreach (PropertyInfo propInfo in ex.GetType().GetProperties())
             {
-                if (!secretProperties.Contains(propInfo.Name))
+                if (!writtenProperties.Contains(propInfo.Name))
                 {
                     String value = Convert.ToString(propInfo.GetValue(ex, null));
                     if (!String.IsNullOrEmpty(value))
@@ -717,10 +717,10 @@ namespace Alnotor
             return strIndent;
         }
 
-        private static String GetSummuriseMessage(Exception ex, int nIndent)
+        private static String GetSummarisedMessage(Exception ex, int nIndent)
         {
             if (ex is AdvancedLogInfoException)
-                return GetSummuriseMessage(ex.InnerException, nIndent);
+                return GetSummarisedMessage(ex.InnerException, nIndent);
 
             String strIndent = GetIndent(nIndent);
             String strMessage = "";
@@ -737,7 +737,7 @@ namespace Alnotor
             strMessage += "\r\n";
 
             if (ex.InnerException != null)
-                strMessage += GetSummuriseMessage(ex.InnerException, nIndent);
+                strMessage += GetSummarisedMessage(ex.InnerException, nIndent);
 
             return strMessage;
         }

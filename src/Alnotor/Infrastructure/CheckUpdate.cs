@@ -223,9 +223,9 @@ namespace Alnotor.Infrastructure
 			versionDescriptionLocal.ProductName = productName;
 			versionDescriptionLocal.Version = new Version(0, 0, 0, 0);
 
-			foreach (XmlNode modified7ZipVersion in xmlDoc.SelectNodes("update/versions/version"))
+			foreach (XmlNode versionNode in xmlDoc.SelectNodes("update/versions/version"))
 			{
-				string versionString = modified7ZipVersion.SelectSingleNode("name").InnerText;
+				string versionString = versionNode.SelectSingleNode("name").InnerText;
 
 				if (new Version(versionString) <= versionCurrent)
 				{
@@ -235,13 +235,13 @@ namespace Alnotor.Infrastructure
 				try
 				{
 					string versionFolder = versionString;
-					XmlNode subUpdateNode = modified7ZipVersion.SelectSingleNode("path");
+					XmlNode subUpdateNode = versionNode.SelectSingleNode("path");
 					if (subUpdateNode != null)
 					{
 						versionFolder = subUpdateNode.InnerText;
 					}
 
-					string productPath = (string)(path + (string.IsNullOrEmpty(productName) ? "" : productName));
+					string productPath = path + (string.IsNullOrEmpty(productName) ? "" : productName);
 					xmlDoc = GetUpdateFileXml((productPath.EndsWith("/") ? productPath + versionFolder : productPath + "/" + versionFolder) + "/" + FILE_UPDATE, isLocal);
 
 					subUpdateNode = xmlDoc.SelectSingleNode("update/version");
@@ -321,9 +321,9 @@ namespace Alnotor.Infrastructure
 			versionDescriptionLocal.ProductName = productName;
 			versionDescriptionLocal.Version = new Version(0, 0, 0, 0);
 
-			foreach (XmlNode modified7ZipVersion in xmlDoc.SelectNodes("update/versions/version"))
+			foreach (XmlNode versionNode in xmlDoc.SelectNodes("update/versions/version"))
 			{
-				string versionString = modified7ZipVersion.SelectSingleNode("name").InnerText;
+				string versionString = versionNode.SelectSingleNode("name").InnerText;
 
 				if (new Version(versionString) <= versionCurrent)
 				{
@@ -333,7 +333,7 @@ namespace Alnotor.Infrastructure
 				try
 				{
 					string versionFolder = versionString;
-					XmlNode subUpdateNode = modified7ZipVersion.SelectSingleNode("path");
+					XmlNode subUpdateNode = versionNode.SelectSingleNode("path");
 					if (subUpdateNode != null)
 					{
 						versionFolder = subUpdateNode.InnerText;
@@ -635,10 +635,10 @@ namespace Alnotor.Infrastructure
 
 			var versionNodes = xmlDoc.SelectNodes("update/versions/version");
 			Exception exception = null;
-			foreach (XmlNode modified7ZipVersion in versionNodes)
+			foreach (XmlNode versionNode in versionNodes)
 			{
 				exception = null;
-				string versionString = modified7ZipVersion.SelectSingleNode("name").InnerText;
+				string versionString = versionNode.SelectSingleNode("name").InnerText;
 				Version version = new Version(versionString);
 
 				if (version <= versionCurrent)
@@ -649,7 +649,7 @@ namespace Alnotor.Infrastructure
 				try
 				{
 					string versionFolder = versionString;
-					XmlNode subUpdateNode = modified7ZipVersion.SelectSingleNode("path");
+					XmlNode subUpdateNode = versionNode.SelectSingleNode("path");
 					if (subUpdateNode != null)
 					{
 						versionFolder = subUpdateNode.InnerText;
@@ -766,7 +766,7 @@ namespace Alnotor.Infrastructure
 							XmlNode showForAll = xmlDoc.SelectSingleNode("update/showforall");
 							if (showForAll != null)
 							{
-								versionDescriptionLocal.ShowForAll = string.Equals((string)showForAll.InnerText, "true",
+								versionDescriptionLocal.ShowForAll = string.Equals(showForAll.InnerText, "true",
 									StringComparison.InvariantCultureIgnoreCase);
 							}
 						}
@@ -803,11 +803,11 @@ namespace Alnotor.Infrastructure
 			}
 
 			var winPrefixCRC = CRC8.GetCRC(WinMachineHardwareId.WinPrefixValue());
-			var fileVersionAdnUrlCrc = CRC8.GetCRC(seed);
+			var fileVersionAndUrlCrc = CRC8.GetCRC(seed);
 
 			//значение shiftedCrc будет выглядеть случайным, но
 			//локальный компьютер всегда будет иметь одинаковое значение
-			var shiftedCRC = winPrefixCRC ^ fileVersionAdnUrlCrc;
+			var shiftedCRC = winPrefixCRC ^ fileVersionAndUrlCrc;
 			if (shiftedCRC < (percents * 2.56f))
 				return true;
 

@@ -210,11 +210,11 @@ namespace Alnotor.ZalvaVik.Desktop
 			if (assembly == null) return null;
 			try
 			{
-				var threadInvariantCulture = System.Threading.Thread.CurrentThread;
-				var res = GetManifestResourceStreamLocalized(resourceFileName, threadInvariantCulture.CurrentUICulture);
+				var currentThread = System.Threading.Thread.CurrentThread;
+				var res = GetManifestResourceStreamLocalized(resourceFileName, currentThread.CurrentUICulture);
 				if (res != null) return res;
-				var cultureInfoEn2 = new System.Globalization.CultureInfo(threadInvariantCulture.CurrentUICulture.TwoLetterISOLanguageName);
-				res = GetManifestResourceStreamLocalized(resourceFileName, cultureInfoEn2);
+				var neutralCulture = new System.Globalization.CultureInfo(currentThread.CurrentUICulture.TwoLetterISOLanguageName);
+				res = GetManifestResourceStreamLocalized(resourceFileName, neutralCulture);
 				if (res != null) return res;
 			}
 			catch
