@@ -39,18 +39,18 @@ namespace InstallWizard.SampleWizard
 
     public class ListViewSubItemBool : ListViewItem.ListViewSubItem
     {
-        private bool shop15Mini;
+        private bool isTrue;
 
-        public ListViewSubItemBool(bool shop15Mini)
+        public ListViewSubItemBool(bool isTrue)
         {
-            this.shop15Mini = shop15Mini;
+            this.isTrue = isTrue;
         }
 
 
 
         public bool IsTrue
         {
-            get { return shop15Mini; }
+            get { return isTrue; }
         }
     }
 

@@ -48,7 +48,7 @@ namespace InstallWizard.SampleWizard
 		private Thread _checkMSInstalledThread;
 		private const string DOS_CONFIG_NAME = "DOS_TSD";
 	    private const string DEFAULT_WIN_SERVICE_NAME = "Zalvavikserver";
-	    private bool? NeedUpdateOrUnknow = null;
+	    private bool? NeedUpdateOrUnknown = null;
         private Alnotor.Infrastructure.CheckUpdate.SoftwareVersionDescription newVersion = null;
 		private string _msPlatformDestFileName;
 		private string selectedGroup;
@@ -128,7 +128,7 @@ namespace InstallWizard.SampleWizard
             linkLabelExpertOptions2.Tag = CustomAccessConfigurationHelpLink;
 
             ExtractResource extract = new ExtractResource();
-            String eulaFileName = extract.GetResourceFullName("EULA Retail.rtf");
+            String eulaFileName = extract.GetResourceFullName(GlobalParameters.EULA_FILE_NAME);
             this.textLicense.LoadFile(this.GetType().Assembly.GetManifestResourceStream(
                 eulaFileName), RichTextBoxStreamType.RichText);
 
@@ -520,10 +520,10 @@ namespace InstallWizard.SampleWizard
 			else if (newPage == pageSelectShopKonfa)
 			{
 				SelectLicenseLevelPageProcessor processor = new SelectLicenseLevelPageProcessor(wizardSample, _wizardState, pageSelectShopKonfa);
-				bool skipsd = (skipApp || !processor.NeedOpenPage());
+				bool skipPage = (skipApp || !processor.NeedOpenPage());
 				wizardSample.NextEnabled = radioAsset15.Checked;
 
-				if (skipsd)
+				if (skipPage)
 				{
 					if (e.NewIndex > e.OldIndex)
 					{
@@ -630,8 +630,7 @@ namespace InstallWizard.SampleWizard
 				if (rb != null && rb.Checked)
 				{
 					this.wizardSample.NextEnabled = true;
-					string name2 = ((sender as RadioButton).Text);
-					selectedGroup = name2;
+					selectedGroup = rb.Text;
 				}
 			}
 		}
@@ -801,7 +800,7 @@ namespace InstallWizard.SampleWizard
 
 		protected virtual void _startDownloadingPlatform()
 		{
-		    this.NeedUpdateOrUnknow = null;
+		    this.NeedUpdateOrUnknown = null;
             StartDownloadMSPlatform();
 
         }
@@ -973,8 +972,8 @@ namespace InstallWizard.SampleWizard
 
 		private void SampleWizard_Load(object sender, System.EventArgs e)
 		{
-			this.Text = "Установка \"ZalvaVik: Учёт 15\"";
-			pageWelcome.Title = "ZalvaVik: Учёт 15";
+			this.Text = GlobalParameters.MAIN_WINDOW_TITLE;
+			pageWelcome.Title = GlobalParameters.MAIN_WINDOW_WELCOME_TITLE;
 		}
 
         /// <summary>
@@ -1207,13 +1206,13 @@ namespace InstallWizard.SampleWizard
 		/// </summary>
 		protected bool IsMSPlatformValid()
 		{
-		    string platformFullRtlProductName = "Platform4RTL";
+		    string platformFullRtlProductName = GlobalParameters.PLATFORM4_UNIQUENAME;
 		    string platformMiniProductname = "Platform4";
 		    try
 		    {
 		        if (!Alnotor.ZalvaVik.Desktop.Common.Is461PlusAvaliableFromRegistry())
 		        {
-		            platformFullRtlProductName = "PlatformRTL";
+		            platformFullRtlProductName = GlobalParameters.PLATFORM_UNIQUENAME;
 		            platformMiniProductname = "Platform";
 		        }
 		    }
@@ -1241,7 +1240,7 @@ namespace InstallWizard.SampleWizard
 				}
 				return false;
 			}
-            if (!NeedUpdateOrUnknow.HasValue)
+            if (!NeedUpdateOrUnknown.HasValue)
 			{
 			    var fullRtl = Alnotor.Infrastructure.CheckUpdate.IsUpdateAvailableFullInfo(platformFullRtlProductName, msp.AppVersion, "ZalvaVik", "", true);
 			    var mini = Alnotor.Infrastructure.CheckUpdate.IsUpdateAvailableFullInfo(platformMiniProductname,
@@ -1268,14 +1267,14 @@ namespace InstallWizard.SampleWizard
 						"Обновление ZalvaVik",
 						MessageBoxButtons.YesNo, MessageBoxIcon.Information);
 					if (answer == DialogResult.Yes)
-						NeedUpdateOrUnknow = true;
+						NeedUpdateOrUnknown = true;
 					else if (answer == DialogResult.No)
-						NeedUpdateOrUnknow = false;
+						NeedUpdateOrUnknown = false;
 
 				}
 			}
 
-			return (NeedUpdateOrUnknow.HasValue && !NeedUpdateOrUnknow.Value);
+			return (NeedUpdateOrUnknown.HasValue && !NeedUpdateOrUnknown.Value);
 		}
 
         /// <summary>
@@ -1530,7 +1529,7 @@ namespace InstallWizard.SampleWizard
                         skipHeaders = false;
                         continue;
                     }
-                    var terms = Alnotor.ZalvaVik.CsvParser.ParseLine(str, ';', 0).ToArray().Cast<String>().ToArray();
+                    var terms = Alnotor.ZalvaVik.CsvParser.ParseLine(str, ';', 0).Cast<String>().ToArray();
 
                     if (!string.IsNullOrEmpty(terms[1]))
                     {
